@@ -77,7 +77,7 @@ namespace App
                         System.Threading.Thread.Sleep(500);
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { System.Threading.Thread.Sleep(500); }
             }
             IsRunning = false;
         }

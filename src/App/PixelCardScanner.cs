@@ -70,6 +70,8 @@ namespace App
             // An id of 0 is the empty card the readers return when no card was matched.
             if (holeCards[0].id == 0 || holeCards[1].id == 0)
             {
+                screen.UnlockBits(screenData);
+                screen.Dispose();
                 return null;
             }
             table.setMyHand(HandKey.ComputeKey(holeCards[0].id, holeCards[0].tipo), HandKey.ComputeKey(holeCards[1].id, holeCards[1].tipo));
@@ -116,6 +118,8 @@ namespace App
                 ClearTurn();
                 ClearRiver();
             }
+            screen.UnlockBits(screenData);
+            screen.Dispose();
             return table;
         }
 
@@ -286,6 +290,8 @@ namespace App
                     new Rectangle(0, 0, screenWidth, screenHeight),
                     ImageLockMode.ReadOnly, screen.PixelFormat);
                     card = FindCard(position, screenData);
+                    screen.UnlockBits(screenData);
+                    screen.Dispose();
                     idCounts[card.id]++;
                     suitCounts[card.tipo]++;
                 }
@@ -348,6 +354,7 @@ namespace App
             {
                 foreach (carta candidate in CardLibrary.listaCartasPokerstars)
                 {
+                    found = false;
                     BitmapData templateData = candidate.ImageData;
                     byte* li = (byte*)(void*)templateData.Scan0;
                     int lih = templateData.Stride;
@@ -630,6 +637,7 @@ namespace App
             act.CopyFromScreen(0, 0, 0, 0,
             new Size(screenWidth, screenHeight),
             CopyPixelOperation.SourceCopy);
+            act.Dispose();
             return image;
         }
     }

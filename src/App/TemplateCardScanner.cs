@@ -52,6 +52,7 @@ namespace App
             var stopWatch = Stopwatch.StartNew();
             Bitmap holeCapture = CaptureHoleCards();
             Dictionary<Point, carta> holeMatches = MatchCards(holeCapture);
+            holeCapture.Dispose();
             stopWatch.Stop();
             Console.WriteLine(string.Format(Resources.StringTable.Text94(), stopWatch.ElapsedMilliseconds));
             List<Point> holePositions = holeMatches.Keys.ToList();
@@ -74,6 +75,7 @@ namespace App
             stopWatch = Stopwatch.StartNew();
             Bitmap boardCapture = CaptureBoard();
             Dictionary<Point, carta> boardMatches = MatchCards(boardCapture);
+            boardCapture.Dispose();
             stopWatch.Stop();
             Console.WriteLine(string.Format(Resources.StringTable.Text95(), stopWatch.ElapsedMilliseconds));
             List<Point> boardPositions = boardMatches.Keys.ToList();
@@ -268,6 +270,7 @@ namespace App
                         double minValue = 0, maxValue = 0;
                         Point minLocation = default(Point), maxLocation = default(Point);
                         CvInvoke.MinMaxLoc(result, ref minValue, ref maxValue, ref minLocation, ref maxLocation);
+                        result.Dispose();
 
                         if (maxValue >= matchThreshold)
                         {
@@ -285,6 +288,8 @@ namespace App
                 }
                 cde.Wait();
             }
+            sourceImage.Dispose();
+            image.Dispose();
 
             return matches;
         }

@@ -36,10 +36,8 @@ namespace PokerCalculator
                         carta.template = new Emgu.CV.Mat();
                         Emgu.CV.CvInvoke.Imdecode(data, Emgu.CV.CvEnum.ImreadModes.Color, carta.template);
                     }
-                    using (System.IO.Stream stream = assembly.GetManifestResourceStream(Resources.StringTable.Text71() + id.ToString() + tipo.ToString() + Resources.StringTable.Text70()))
-                    {
-                        carta.Image = new System.Drawing.Bitmap(stream);
-                    }
+                    // The bitmap reads its stream for as long as it lives, so the stream stays open.
+                    carta.Image = new System.Drawing.Bitmap(assembly.GetManifestResourceStream(Resources.StringTable.Text71() + id.ToString() + tipo.ToString() + Resources.StringTable.Text70()));
                     listaCartasPokerstars.Add(carta);
                 }
             }            

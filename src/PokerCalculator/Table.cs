@@ -47,7 +47,7 @@ namespace PokerCalculator
         //generate an identical table from the actual one
         public Table clone()
         {
-            Table newTable = new Table();
+            Table newTable = new Table(this.numOpponents);
             newTable.numOpponents = this.numOpponents;
             newTable.myHand[0] = this.myHand[0];
             newTable.myHand[1] = this.myHand[1];
@@ -58,7 +58,12 @@ namespace PokerCalculator
             newTable.myHand[6] = this.myHand[6];
             for(int i = 0; i < 52; i++) {
                 newTable.cardsArray[i] = this.cardsArray[i];
+                newTable.usedCards[i] = this.usedCards[i];
             }
+            for(int i = 0; i < numOpponents; i++) {
+                for(int j = 0; j < 7; j++) {
+                    newTable.opponentsHands[i, j] = this.opponentsHands[i, j];
+                } }
             newTable.tableCardsIndex = this.tableCardsIndex;
             newTable.stats = this.stats;
             return newTable;

@@ -66,6 +66,26 @@ namespace App.Tests
         }
 
         [Fact]
+        public void ACloneKeepsTheKnownCardsOutOfTheDeal()
+        {
+            Table table = new Table(1);
+            table.stats = new Statistics();
+            int[] known = { Card(14, 2), Card(13, 2), Card(12, 2), Card(11, 2), Card(10, 2) };
+            table.setMyHand(known[0], known[1]);
+            table.setFlop(known[2], known[3], known[4]);
+            Table clone = table.clone();
+            for (int i = 0; i < 200; i++)
+            {
+                clone.runSimulations(1);
+                Assert.Equal(known[4], clone.opponentsHands[0, 4]);
+                foreach (int dealt in new[] { clone.myHand[5], clone.myHand[6], clone.opponentsHands[0, 0], clone.opponentsHands[0, 1] })
+                {
+                    Assert.DoesNotContain(dealt, known);
+                }
+            }
+        }
+
+        [Fact]
         public void RunBatchesDealsFourBatchesIntoOneStatistics()
         {
             Table table = new Table(1);
