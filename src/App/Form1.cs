@@ -48,7 +48,7 @@ namespace App
         {
             Table lastTable = null;
             LoadCartas loadedCartas = new LoadCartas();
-            SimulationRunner ss;
+            SimulationRunner runner;
             TableFactory tableFactory = form.getTF();
             // Without a factory the worker returns at once with IsRunning false.
             if (tableFactory == null)
@@ -68,8 +68,8 @@ namespace App
                     if (currTable != null)
                     {
 
-                        ss = new SimulationRunner( currTable, form);
-                        ss.RunBatches();
+                        runner = new SimulationRunner( currTable, form);
+                        runner.RunBatches();
                     }
                     else
                     {
@@ -87,7 +87,7 @@ namespace App
             if (lastTable == null) { return currTable; }
             if (currTable == null) { return currTable; }
             if (lastTable.tableCardsIndex != currTable.tableCardsIndex) { return currTable;}
-            bool sameOpponents = false;
+            bool opponentsChanged = false;
             if (lastTable.myHand[0] != currTable.myHand[0]) { return currTable; }
             if (lastTable.myHand[1] != currTable.myHand[1]) { return currTable; }
             // Flop slots count only while tableCardsIndex is 5, the turn slot only at 6, and the
@@ -98,8 +98,8 @@ namespace App
             if (lastTable.myHand[5] != currTable.myHand[5] && currTable.tableCardsIndex == 6) { return currTable; }
             if (lastTable.myHand[6] != currTable.myHand[6] && currTable.tableCardsIndex == 7) { return currTable; }
             if (lastTable.numOpponents != currTable.numOpponents)
-            { sameOpponents = true; }
-            if (sameOpponents) { return currTable; }
+            { opponentsChanged = true; }
+            if (opponentsChanged) { return currTable; }
             return null;
         }
 

@@ -137,12 +137,12 @@ namespace PokerCalculator
         //pick the next card
         private int getNextCard()
         {
-            int i_; 
+            int index; 
             do{
-                i_ = rand.Next(0, 52);
-            } while(usedCards[i_]!= 0);
-            usedCards[i_] = -2;
-            return cardsArray[i_];
+                index = rand.Next(0, 52);
+            } while(usedCards[index]!= 0);
+            usedCards[index] = -2;
+            return cardsArray[index];
         }
 
         public void setMyHand(int c1, int c2)

@@ -7,17 +7,17 @@ namespace PokerCalculator
     public class TableFactory
     {
         private IntPtr hWindow;
-        private Form1 App;
+        private Form1 form;
         public LoadCartas loadedCartas = null;
 
         TemplateCardScanner graphRec;
 
-        public TableFactory(IntPtr hWnd, Form1 app)
+        public TableFactory(IntPtr hWnd, Form1 form)
         {
-            App = app;
+            this.form = form;
             hWindow = hWnd;
 
-            graphRec = new TemplateCardScanner(hWindow, App);
+            graphRec = new TemplateCardScanner(hWindow, form);
         }
 
         public Table nextTable()
