@@ -144,14 +144,12 @@ namespace App
 
         carta ReadTurn(BitmapData screenData)
         {
-            carta card = FindCard(new Point(415 + OffsetX, 205 + OffsetY), screenData);
-            return card;
+            return FindCard(new Point(415 + OffsetX, 205 + OffsetY), screenData);
         }
 
         carta ReadRiver(BitmapData screenData)
         {
-            carta card = FindCard(new Point(460 + OffsetX, 205 + OffsetY), screenData);
-            return card;
+            return FindCard(new Point(460 + OffsetX, 205 + OffsetY), screenData);
         }
 
         /// <summary>
@@ -234,10 +232,10 @@ namespace App
             // Read the image from the embedded resource path
             //          and load the Image with it.
             Stream blankCardStream = assembly.GetManifestResourceStream(Resources.StringTable.Text92());
-            Bitmap image1 = new Bitmap(blankCardStream);
-            ParentForm.pictureBoxFlopCard1.Image = image1;
-            ParentForm.pictureBoxFlopCard2.Image = image1;
-            ParentForm.pictureBoxFlopCard3.Image = image1;
+            Bitmap blankCard = new Bitmap(blankCardStream);
+            ParentForm.pictureBoxFlopCard1.Image = blankCard;
+            ParentForm.pictureBoxFlopCard2.Image = blankCard;
+            ParentForm.pictureBoxFlopCard3.Image = blankCard;
         }
 
         private void ClearTurn()
@@ -247,8 +245,8 @@ namespace App
             // Read the image from the embedded resource path
             //          and load the Image with it.
             Stream blankCardStream = assembly.GetManifestResourceStream(Resources.StringTable.Text92());
-            Bitmap image1 = new Bitmap(blankCardStream);
-            ParentForm.pictureBoxTurnCard.Image = image1;
+            Bitmap blankCard = new Bitmap(blankCardStream);
+            ParentForm.pictureBoxTurnCard.Image = blankCard;
         }
         private void ClearRiver()
         {
@@ -257,8 +255,8 @@ namespace App
             // Read the image from the embedded resource path
             //          and load the Image with it.
             Stream blankCardStream = assembly.GetManifestResourceStream(Resources.StringTable.Text92());
-            Bitmap image1 = new Bitmap(blankCardStream);
-            ParentForm.pictureBoxRiverCard.Image = image1;
+            Bitmap blankCard = new Bitmap(blankCardStream);
+            ParentForm.pictureBoxRiverCard.Image = blankCard;
         }
         private void ClearHoleCards()
         {
@@ -267,9 +265,9 @@ namespace App
             // Read the image from the embedded resource path
             //          and load the Image with it.
             Stream blankCardStream = assembly.GetManifestResourceStream(Resources.StringTable.Text92());
-            Bitmap image1 = new Bitmap(blankCardStream);
-            ParentForm.pictureBoxHoleCard1.Image = image1;
-            ParentForm.pictureBoxHoleCard2.Image = image1;
+            Bitmap blankCard = new Bitmap(blankCardStream);
+            ParentForm.pictureBoxHoleCard1.Image = blankCard;
+            ParentForm.pictureBoxHoleCard2.Image = blankCard;
         }
 
         /// <summary>
@@ -346,7 +344,7 @@ namespace App
             // library images must use the same layout for the offsets to line up.
             int bpp = 3;
             int maxH = point.Y + cardHeight, maxW = point.X + 45;
-            byte* imgptr = (byte*)(void*)screenData.Scan0;
+            byte* imgptr = (byte*)screenData.Scan0;
             // Rows can be padded, so they are addressed by stride, not by width times three. For
             // example a 1366 pixel row holds 4098 bytes and is padded to a stride of 4100.
             int stride = screenData.Stride;
@@ -356,8 +354,8 @@ namespace App
                 {
                     found = false;
                     BitmapData templateData = candidate.ImageData;
-                    byte* li = (byte*)(void*)templateData.Scan0;
-                    int lih = templateData.Stride;
+                    byte* templatePtr = (byte*)templateData.Scan0;
+                    int templateStride = templateData.Stride;
                     for (hh = point.Y; hh < maxH; hh++)
                     {
                         for (ww = point.X; ww < maxW; ww++)
@@ -367,7 +365,7 @@ namespace App
                             for (hhh = 0; hhh < cardHeight; hhh++)
                             {
                                 byte* pointer_start_point = imgptr + (hh + hhh) * stride;
-                                byte* pointer_in_the_BMP = li + hhh * lih;
+                                byte* pointer_in_the_BMP = templatePtr + hhh * templateStride;
                                 //begin 2
                                 for (www = 0; www < cardWidth; www++)
                                 {
@@ -451,7 +449,7 @@ namespace App
 
             int bpp = 3;
             int maxH = point.Y + 170, maxW = point.X + 710;
-            byte* imgptr = (byte*)(void*)screenData.Scan0;
+            byte* imgptr = (byte*)screenData.Scan0;
             int stride = screenData.Stride;
 
             try
@@ -459,8 +457,8 @@ namespace App
                 foreach (carta candidate in CardLibrary.listaCartasPokerstars)
                 {
                     BitmapData templateData = candidate.ImageData;
-                    byte* li = (byte*)(void*)templateData.Scan0;
-                    int lih = templateData.Stride;
+                    byte* templatePtr = (byte*)templateData.Scan0;
+                    int templateStride = templateData.Stride;
                     for (hh = point.Y; hh < maxH; hh++)
                     {
                         for (ww = point.X; ww < maxW; ww++)
@@ -470,7 +468,7 @@ namespace App
                             for (hhh = 0; hhh < 10; hhh++)
                             {
                                 byte* pointer_start_point = imgptr + (hh + hhh) * stride;
-                                byte* pointer_in_the_BMP = li + hhh * lih;
+                                byte* pointer_in_the_BMP = templatePtr + hhh * templateStride;
                                 //begin 2
                                 for (www = 0; www < cardWidth; www++)
                                 {
@@ -510,9 +508,7 @@ namespace App
                     } //end3
                     if (found)
                     {
-                        carta kk = new carta();
-                        kk = candidate;
-                        cards.Add(kk);
+                        cards.Add(candidate);
                         // Without this reset the next candidate would leave its loops at once and
                         // be added as well.
                         found = false;
@@ -547,15 +543,15 @@ namespace App
 
             int bpp = 3;
             int maxH = point.Y + 270, maxW = point.X + 190;
-            byte* imgptr = (byte*)(void*)screenData.Scan0;
+            byte* imgptr = (byte*)screenData.Scan0;
             int stride = screenData.Stride;
             try
             {
                 foreach (carta candidate in CardLibrary.listaCartasPokerstars)
                 {
                     BitmapData templateData = candidate.ImageData;
-                    byte* li = (byte*)(void*)templateData.Scan0;
-                    int lih = templateData.Stride;
+                    byte* templatePtr = (byte*)templateData.Scan0;
+                    int templateStride = templateData.Stride;
                     for (hh = point.Y; hh < maxH; hh++)
                     {
                         for (ww = point.X; ww < maxW; ww++)
@@ -565,7 +561,7 @@ namespace App
                             for (hhh = 0; hhh < cardHeight; hhh++)
                             {
                                 byte* pointer_start_point = imgptr + (hh + hhh) * stride;
-                                byte* pointer_in_the_BMP = li + hhh * lih;
+                                byte* pointer_in_the_BMP = templatePtr + hhh * templateStride;
                                 //begin 2
                                 for (www = 0; www < 6; www++)
                                 {
@@ -606,9 +602,7 @@ namespace App
                     } //end3
                     if (found)
                     {
-                        carta kk = new carta();
-                        kk = candidate;
-                        cards.Add(kk);
+                        cards.Add(candidate);
                         found = false;
                         if (cards.Count == 2)
                         {
@@ -633,11 +627,11 @@ namespace App
             screenHeight = Screen.PrimaryScreen.Bounds.Height;
             screenWidth = Screen.PrimaryScreen.Bounds.Width;
             var image = new Bitmap(screenWidth, screenHeight, PixelFormat.Format24bppRgb);
-            var act = Graphics.FromImage(image);
-            act.CopyFromScreen(0, 0, 0, 0,
+            var graphics = Graphics.FromImage(image);
+            graphics.CopyFromScreen(0, 0, 0, 0,
             new Size(screenWidth, screenHeight),
             CopyPixelOperation.SourceCopy);
-            act.Dispose();
+            graphics.Dispose();
             return image;
         }
     }
