@@ -250,9 +250,8 @@ namespace App
             CvInvoke.CvtColor(sourceImage, image, Emgu.CV.CvEnum.ColorConversion.Bgra2Bgr);
             object syncLock = new object();
 
-            // The count must equal the number of cards in the library: fewer would make a surplus
-            // Signal throw, more would leave Wait blocking forever.
-            using (var cde = new CountdownEvent(52))
+            // One signal for each card in the library, so Wait returns once all have been tried.
+            using (var cde = new CountdownEvent(CardLibrary.listaCartasPokerstars.Count))
             {
                 foreach (carta card in CardLibrary.listaCartasPokerstars)
                 {
@@ -278,7 +277,7 @@ namespace App
                             // thread safe, so every insert goes through the lock.
                             lock (syncLock)
                             {
-                                matches.Add(new Point(maxLocation.X, maxLocation.Y), card);
+                                matches.Add(maxLocation, card);
                             }
                         }
                         // Signalled even when no match is found, so Wait returns once every
@@ -307,8 +306,7 @@ namespace App
                 // The offsets are relative to the window's top left corner in screen coordinates.
                 int left = windowRect.Left + 320;
                 int top = windowRect.Top + 223;
-                Bitmap capture = CaptureRegion(left, top, 285, 65);
-                return capture;
+                return CaptureRegion(left, top, 285, 65);
             }
             catch (Exception e1)
             {
@@ -328,8 +326,7 @@ namespace App
                 }
                 int left = windowRect.Left + 420;
                 int top = windowRect.Top + 425;
-                Bitmap capture = CaptureRegion(left, top, 90, 60);
-                return capture;
+                return CaptureRegion(left, top, 90, 60);
             }
             catch (Exception e1)
             {
@@ -342,16 +339,15 @@ namespace App
         {
             try
             {
-                Size s = new Size(width, height);
-                Bitmap r = new Bitmap(width, height);
+                Bitmap capture = new Bitmap(width, height);
 
-                using (var graph = Graphics.FromImage(r))
+                using (var graph = Graphics.FromImage(capture))
                 {
                     graph.CopyFromScreen(new Point(left, top),
-                        Point.Empty, s);
+                        Point.Empty, new Size(width, height));
                 }
 
-                return r;
+                return capture;
             }
             catch (Exception e1)
             {
