@@ -110,7 +110,6 @@ namespace App
     {
         public static int ComputeKey(int cardIndex, int suit)
         {
-            int cardMask;
             // cardIndex must be 2..14, giving rank 0..12; anything else throws
             // IndexOutOfRangeException at cardPrimes.
             int cardRank = cardIndex - 2;
@@ -150,8 +149,7 @@ namespace App
             // Key layout: bits 0-7 hold the rank's prime, bits 8-11 the rank, bits 12-15 the suit
             // flag, and bit 16+rank a one-hot rank bit. For ace (14) with suit 1: 41 | 0xC00 |
             // 0x2000 | 1<<28 = 0x10002C29.
-            cardMask = cardPrimes[cardRank] | cardRank << 8 | suitMask | 1 << (16 + cardRank);
-            return cardMask;
+            return cardPrimes[cardRank] | cardRank << 8 | suitMask | 1 << (16 + cardRank);
         }
     }
 
